@@ -1,0 +1,14 @@
+using Google.GData.Calendar;
+
+
+
+namespace RemoteCalendar.BRIVERIAGoogle
+{
+    class GoogleCalendar
+    {
+        public GoogleCalendar()
+        {
+
+        }
+    }
+}
