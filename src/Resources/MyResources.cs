@@ -226,7 +226,7 @@ namespace RemoteCalendar.Resources {
         }
         
         /// <summary>
-        ///   Letar upp en lokaliserad sträng som liknar Last Update:.
+        ///   Letar upp en lokaliserad sträng som liknar Last Update.
         /// </summary>
         internal static string STRLastUpdated {
             get {
