@@ -444,8 +444,12 @@ namespace RemoteCalendar
 			{
 				// Only items that already carry the property are touched. Items without it are
 				// left as they are.
+				// A null GCalID is what the sync reads as not linked; Update saves the change.
 				if( ( (Microsoft.WindowsMobile.PocketOutlook.PimItem)appointments[i] ).Properties.Contains( "GCalID" ) )
-					( (Microsoft.WindowsMobile.PocketOutlook.PimItem)appointments[i] ).Properties["GCalID"] = string.Empty;
+				{
+					( (Microsoft.WindowsMobile.PocketOutlook.PimItem)appointments[i] ).Properties["GCalID"] = null;
+					appointments[i].Update();
+				}
 			}
 
 			// Releases the wrapped items before the session is disposed.
@@ -483,7 +487,7 @@ namespace RemoteCalendar
 			if( !oldusername.Equals( username ) )
 			{
 				Remove_Properties_of_Calendars();
-				Remove_Database_File();
+				BRIVERIAOutlook.Appointments_Database.Clean_All();
 			}
 			basekey.SetValue( "Username", username );
 
