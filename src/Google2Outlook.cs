@@ -147,7 +147,7 @@ namespace RemoteCalendar
                 {
                     // The DTEND line must come straight before the RRULE line; the -1 removes the
                     // newline between them.
-                    endStr = rruleStr.Substring(rruleStr.IndexOf("DTEND;"), rruleStr.IndexOf("RRULE:") - 1 - rruleStr.IndexOf("DTEND;"));
+                    endStr = rruleStr.Substring(rruleStr.IndexOf("DTEND"), rruleStr.IndexOf("RRULE:") - 1 - rruleStr.IndexOf("DTEND"));
                     DTEND = endStr.Substring(endStr.LastIndexOf(":") + 1);
                     appointment.End = DateTime.Parse(ParseDateTime(DTEND));       
                 }

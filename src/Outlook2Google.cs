@@ -93,7 +93,7 @@ namespace RemoteCalendar
 
             returnMsg =
                 string.Format("DTSTART:{0}T{1}Z{8}DTEND:{2}T{3}Z{8}RRULE:FREQ={4};{5}{6}WKST={7}{8}",
-                vStartDate, vStartTime, vEndDate, vEndTime, vFrequency, vBy, vInterval, vWkst,"\r\n");
+                vStartDate, vStartTime, vEndDate, vEndTime, vFrequency, vBy, vInterval, vWkst,"\n");
 
 
 
