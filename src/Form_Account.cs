@@ -950,6 +950,10 @@ namespace RemoteCalendar
 		/// </summary>
 		private void Terminal()
 		{
+			// A form is not closed while another thread shows a form modally, so this waits
+			// until the status window's thread has closed it.
+			if( thread_status_ui != null )
+				thread_status_ui.Join();
 			Close();
 		}
 
