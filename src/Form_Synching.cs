@@ -397,15 +397,15 @@ namespace RemoteCalendar
         }
 
         /// <summary>
-        /// Off the UI thread the box is posted asynchronously, so the caller continues before the
-        /// user dismisses it.
+        /// Off the UI thread the caller waits until the user dismisses the box: a window that shows
+        /// a modal box is not closed, so a close must come after it.
         /// </summary>
         public void Show_MessageBox(string _msg)
         {
             if (this.InvokeRequired)
             {
                 StringParameterFun _func = new StringParameterFun(Show_MessageBox);
-                this.BeginInvoke(_func, new object[] { _msg });
+                this.Invoke(_func, new object[] { _msg });
             }
             else
             {
