@@ -190,7 +190,7 @@ namespace RemoteCalendar
         /// </summary>
         static void UploadThread()
         {
-            Appointment2Google evCalendarService = new Appointment2Google(GlobalVariables.account.Username, GlobalVariables.account.Password, "http://www.google.com/calendar/feeds/default/private/full", GlobalVariables.Appnt_CEOID);
+            Appointment2Google evCalendarService = new Appointment2Google(GlobalVariables.account.Username, GlobalVariables.account.Password, "https://www.google.com/calendar/feeds/default/private/full", GlobalVariables.Appnt_CEOID);
             // Gives the main thread time to create and show Form_Uploading, which Upload reads; a
             // null form makes Upload return false at once.
             Thread.Sleep(3000);

@@ -54,7 +54,7 @@ namespace RemoteCalendar
 	   /// <summary>
 	   /// Feed address of the signed-in user's primary calendar, with full private event data.
 	   /// </summary>
-	   public const string PRIMARY_CAL_URI = "http://www.google.com/calendar/feeds/default/private/full";
+	   public const string PRIMARY_CAL_URI = "https://www.google.com/calendar/feeds/default/private/full";
 
        public const string DEFAULT_USERNAME = "";
        public const string DEFAULT_PASSWORD = "";

@@ -307,7 +307,7 @@ namespace RemoteCalendar
         {
             try
             {
-                _Google_Events_List = _Google_Service.QueryEvents("http://www.google.com/calendar/feeds/default/private/full");
+                _Google_Events_List = _Google_Service.QueryEvents("https://www.google.com/calendar/feeds/default/private/full");
             }
             catch (Google.GData.Client.GDataForbiddenException )
             {
@@ -602,7 +602,7 @@ namespace RemoteCalendar
             // created by the download below are therefore not uploaded back.
             for (int i = 0; i < Outlook_Addition_List.Count; i++)
             {
-                Outlook2Google.AddOneNewAppnt2Google(ref _Google_Service, "http://www.google.com/calendar/feeds/default/private/full", Outlook_Addition_List[i]);
+                Outlook2Google.AddOneNewAppnt2Google(ref _Google_Service, "https://www.google.com/calendar/feeds/default/private/full", Outlook_Addition_List[i]);
             }
 
             for (int i = 0; i < _Google_New_Events_List.Count; i++)
@@ -658,12 +658,12 @@ namespace RemoteCalendar
                 }
                 else
                     //Add new events, which are deleted. Otherwise, there will be some events which has been deleted before.
-                    Outlook2Google.AddOneNewAppnt2Google(ref _Google_Service, "http://www.google.com/calendar/feeds/default/private/full", _All_Appnts_With_GCalID_List[i]);
+                    Outlook2Google.AddOneNewAppnt2Google(ref _Google_Service, "https://www.google.com/calendar/feeds/default/private/full", _All_Appnts_With_GCalID_List[i]);
             }
 
             for (int i = 0; i < _Appnts_Without_GCalID_List.Count; i++)
             {
-                Outlook2Google.AddOneNewAppnt2Google(ref _Google_Service, "http://www.google.com/calendar/feeds/default/private/full", _Appnts_Without_GCalID_List[i]);
+                Outlook2Google.AddOneNewAppnt2Google(ref _Google_Service, "https://www.google.com/calendar/feeds/default/private/full", _Appnts_Without_GCalID_List[i]);
             }
 
             //Delete events from remote
