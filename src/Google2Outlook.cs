@@ -410,10 +410,10 @@ namespace RemoteCalendar
             // Any other transparency value leaves BusyStatus unchanged.
             if (GEvent.EventTransparency != null)
             {
-                if (GEvent.EventTransparency.Value.Equals("opaque"))
+                if (GEvent.EventTransparency.Value.Equals("http://schemas.google.com/g/2005#event.opaque"))
                     OAppointment.BusyStatus = BusyStatus.Busy;
                 
-                if (GEvent.EventTransparency.Value.Equals("transparent"))
+                if (GEvent.EventTransparency.Value.Equals("http://schemas.google.com/g/2005#event.transparent"))
                     OAppointment.BusyStatus = BusyStatus.Free;
             }
 

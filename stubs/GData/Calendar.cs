@@ -41,8 +41,8 @@ namespace Google.GData.Calendar
     {
         public class Transparency
         {
-            public static readonly Transparency OPAQUE = new Transparency("opaque");
-            public static readonly Transparency TRANSPARENT = new Transparency("transparent");
+            public static readonly Transparency OPAQUE = new Transparency("http://schemas.google.com/g/2005#event.opaque");
+            public static readonly Transparency TRANSPARENT = new Transparency("http://schemas.google.com/g/2005#event.transparent");
 
             public Transparency(string value)
             {
