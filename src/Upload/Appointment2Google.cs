@@ -113,7 +113,8 @@ namespace RemoteCalendar.Upload
             {
                 if (AppAppts[i].ItemId.Equals(id))
                 {
-                    AppSession.Dispose();
+                    // The session stays open in AppSession while the appointment is in use: the
+                    // items of a disposed session can't be read.
                     return AppAppts[i];
                 }
             }

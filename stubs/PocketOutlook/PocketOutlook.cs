@@ -262,20 +262,32 @@ namespace Microsoft.WindowsMobile.PocketOutlook
     public class AppointmentCollection
     {
         private readonly List<Appointment> items;
+        private readonly OutlookSession session;
 
-        internal AppointmentCollection(List<Appointment> items)
+        internal AppointmentCollection(List<Appointment> items, OutlookSession session)
         {
             this.items = items;
+            this.session = session;
         }
 
         public int Count
         {
-            get { return items.Count; }
+            get { return Items().Count; }
         }
 
         public Appointment this[int index]
         {
-            get { return items[index]; }
+            get { return Items()[index]; }
+        }
+
+        /// <summary>
+        /// The collection is read through its session, so it can't be read once that is disposed.
+        /// </summary>
+        private List<Appointment> Items()
+        {
+            if (session.disposed)
+                throw new ObjectDisposedException("OutlookSession");
+            return items;
         }
 
         /// <summary>
@@ -289,6 +301,13 @@ namespace Microsoft.WindowsMobile.PocketOutlook
 
     public class AppointmentFolder
     {
+        private readonly OutlookSession session;
+
+        internal AppointmentFolder(OutlookSession session)
+        {
+            this.session = session;
+        }
+
         /// <summary>
         /// The saved appointments as they are at this moment.
         /// </summary>
@@ -303,17 +322,25 @@ namespace Microsoft.WindowsMobile.PocketOutlook
                     Store.Read(e, appointment);
                     items.Add(appointment);
                 }
-                return new AppointmentCollection(items);
+                return new AppointmentCollection(items, session);
             }
         }
     }
 
     public class OutlookSession : IDisposable
     {
-        public AppointmentFolder Appointments { get; } = new AppointmentFolder();
+        internal bool disposed;
+
+        public OutlookSession()
+        {
+            Appointments = new AppointmentFolder(this);
+        }
+
+        public AppointmentFolder Appointments { get; private set; }
 
         public void Dispose()
         {
+            disposed = true;
         }
     }
 
