@@ -20,7 +20,7 @@ namespace RemoteCalendar
 
             DateTime StartDTime, EndDTime;
             string vStartDate, vStartTime, vEndDate, vEndTime;
-            string vFlag, vFrequency, vBy, vInterval, vWkst;
+            string vFlag, vFrequency, vBy, vInterval, vWkst, vUntil;
             TimeSpan ts_tmp;
 
             StartDTime = appointment.Start.ToUniversalTime();
@@ -33,7 +33,7 @@ namespace RemoteCalendar
 
             vWkst = CommonFunctions.ShortestDayNames(DateTimeFormatInfo.CurrentInfo.FirstDayOfWeek);
 
-            vFlag = vBy = vInterval = vFrequency = string.Empty;
+            vFlag = vBy = vInterval = vFrequency = vUntil = string.Empty;
 
             ts_tmp = appointment.End.Subtract(appointment.Start);
 
@@ -73,11 +73,13 @@ namespace RemoteCalendar
                 vBy = "BYDAY=" + vBy.ToUpper() + ";";
 
             }
-            else if (appointment.RecurrencePattern.RecurrenceType == RecurrenceType.Monthly)
+            else if (appointment.RecurrencePattern.RecurrenceType == RecurrenceType.Monthly
+                || appointment.RecurrencePattern.RecurrenceType == RecurrenceType.MonthByNumber)
             {
                 vFrequency = "MONTHLY";
             }
-            else if (appointment.RecurrencePattern.RecurrenceType == RecurrenceType.Yearly)
+            else if (appointment.RecurrencePattern.RecurrenceType == RecurrenceType.Yearly
+                || appointment.RecurrencePattern.RecurrenceType == RecurrenceType.YearByNumber)
             {
                 vFrequency = "YEARLY";
             }
@@ -91,9 +93,22 @@ namespace RemoteCalendar
                 && appointment.RecurrencePattern.RecurrenceType != RecurrenceType.NoRecurrence)
                 vInterval = "INTERVAL=" + appointment.RecurrencePattern.Interval + ";";
 
+            // A pattern by number falls on the nth weekday of the month, such as BYDAY=2TU; the
+            // fifth stands for the last.
+            if (appointment.RecurrencePattern.RecurrenceType == RecurrenceType.MonthByNumber
+                || appointment.RecurrencePattern.RecurrenceType == RecurrenceType.YearByNumber)
+                vBy = "BYDAY=" + (appointment.RecurrencePattern.Instance == 5 ? -1 : appointment.RecurrencePattern.Instance)
+                    + CommonFunctions.ShortestDayNames(appointment.Start.DayOfWeek) + ";";
+            if (appointment.RecurrencePattern.RecurrenceType == RecurrenceType.YearByNumber)
+                vBy = "BYMONTH=" + appointment.Start.Month + ";" + vBy;
+
+            // A series with an end runs until the start time of its last day.
+            if (!appointment.RecurrencePattern.NoEndDate)
+                vUntil = "UNTIL=" + (appointment.RecurrencePattern.PatternEndDate.Date + appointment.Start.TimeOfDay).ToUniversalTime().ToString("yyyyMMdd'T'HHmmss'Z'") + ";";
+
             returnMsg =
-                string.Format("DTSTART:{0}T{1}Z{8}DTEND:{2}T{3}Z{8}RRULE:FREQ={4};{5}{6}WKST={7}{8}",
-                vStartDate, vStartTime, vEndDate, vEndTime, vFrequency, vBy, vInterval, vWkst,"\n");
+                string.Format("DTSTART:{0}T{1}Z{8}DTEND:{2}T{3}Z{8}RRULE:FREQ={4};{5}{6}{9}WKST={7}{8}",
+                vStartDate, vStartTime, vEndDate, vEndTime, vFrequency, vBy, vInterval, vWkst,"\n", vUntil);
 
 
 
@@ -190,7 +205,7 @@ namespace RemoteCalendar
                 participant.Attendee_Status = attendeeStatus;
 
                 participant.Email = appointment.Recipients[i].Address;
-                participant.Rel = "http://schemas.google.com/g/2005#event.organizer";
+                participant.Rel = "http://schemas.google.com/g/2005#event.attendee";
 
                 GEvent.Participants.Add(participant);
                 participant = null;

@@ -162,6 +162,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook
         public RecurrenceType RecurrenceType { get; set; }
         public DaysOfWeek DaysOfWeekMask { get; set; }
         public int DayOfMonth { get; set; }
+        public int Instance { get; set; }
         public Month MonthOfYear { get; set; } = Month.January;
         public int Interval { get; set; } = 1;
         public DateTime PatternStartDate { get; set; }
@@ -172,7 +173,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook
         {
             RecurrenceType = RecurrenceType.NoRecurrence;
             DaysOfWeekMask = 0;
-            DayOfMonth = 0;
+            DayOfMonth = Instance = 0;
             MonthOfYear = Month.January;
             Interval = 1;
             PatternStartDate = PatternEndDate = default(DateTime);
@@ -413,7 +414,8 @@ namespace Microsoft.WindowsMobile.PocketOutlook
             if (a.IsRecurring)
                 e.Add(new XElement("Recurrence", new XAttribute("Type", r.RecurrenceType),
                     new XAttribute("DaysOfWeekMask", r.DaysOfWeekMask), new XAttribute("DayOfMonth", r.DayOfMonth),
-                    new XAttribute("MonthOfYear", r.MonthOfYear), new XAttribute("Interval", r.Interval),
+                    new XAttribute("Instance", r.Instance), new XAttribute("MonthOfYear", r.MonthOfYear),
+                    new XAttribute("Interval", r.Interval),
                     new XAttribute("PatternStartDate", Date(r.PatternStartDate)),
                     new XAttribute("PatternEndDate", Date(r.PatternEndDate)), new XAttribute("NoEndDate", r.NoEndDate)));
 
@@ -454,11 +456,12 @@ namespace Microsoft.WindowsMobile.PocketOutlook
                 a.RecurrencePattern.RecurrenceType = Value(r, "Type", RecurrenceType.NoRecurrence);
                 a.RecurrencePattern.DaysOfWeekMask = Value(r, "DaysOfWeekMask", (DaysOfWeek)0);
                 a.RecurrencePattern.DayOfMonth = Value(r, "DayOfMonth", 0);
+                a.RecurrencePattern.Instance = Value(r, "Instance", 0);
                 a.RecurrencePattern.MonthOfYear = Value(r, "MonthOfYear", Month.January);
                 a.RecurrencePattern.Interval = Value(r, "Interval", 1);
                 a.RecurrencePattern.PatternStartDate = Date(r.Attribute("PatternStartDate"), a.Start);
                 a.RecurrencePattern.PatternEndDate = Date(r.Attribute("PatternEndDate"), default(DateTime));
-                a.RecurrencePattern.NoEndDate = Value(r, "NoEndDate", false);
+                a.RecurrencePattern.NoEndDate = Value(r, "NoEndDate", r.Attribute("PatternEndDate") == null);
             }
 
             foreach (XElement x in e.Elements("Property"))
