@@ -168,14 +168,13 @@ namespace RemoteCalendar
         private bool isdisposed;
 
         /// <summary>
-        /// Disposes only the Outlook session. If Initial() was never called the session is null and
-        /// a managed Dispose would throw.
+        /// Disposes only the Outlook session, which is null if Initial() was never called.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
             if (!isdisposed)
             {
-                if (disposing)
+                if (disposing && outlook_session != null)
                 {
                     outlook_session.Dispose();
                 }
@@ -491,9 +490,8 @@ namespace RemoteCalendar
                 _appnt = _Appnts_With_GCalID_List.GetById(_Google_Events_List[i].Id.AbsoluteUri);
                 if (_appnt == null)
                 {
-                    // The deleted list holds edit URIs while this compares an ID URI, so a match
-                    // relies on the two strings being equal.
-                    if (_Deleted_Outlook_Appointments_List.Contains(_Google_Events_List[i].Id.AbsoluteUri))
+                    // The deleted list holds edit URIs, so the event's edit URI is looked up.
+                    if (_Deleted_Outlook_Appointments_List.Contains(_Google_Events_List[i].EditUri.ToString()))
                     {
                         continue;
                     }
@@ -562,8 +560,8 @@ namespace RemoteCalendar
             {
                 try
                 {
-                    // Each deletion is attempted on its own. A failure is swallowed and the loop
-                    // goes on, and this method always returns true.
+                    // The first failed deletion stops the sync with false, so the saved ID list
+                    // is not rewritten and the next sync tries again.
                     _gevent_deleted_uri = new Uri(_Deleted_Outlook_Appointments_List[i]);
                     if(_gevent_deleted_uri != null) _Google_Service.Delete(_gevent_deleted_uri);
                     if (!_Google_Events_List.RemoveByEditId(_Deleted_Outlook_Appointments_List[i]))
@@ -572,6 +570,7 @@ namespace RemoteCalendar
                 }
                 catch (Exception)
                 {
+                    return false;
                 }
                 finally
                 {
@@ -738,11 +737,11 @@ namespace RemoteCalendar
                 Appointment _appnt = _All_Appnts_With_GCalID_List.GetById(_gevent.Id.AbsoluteUri.ToString());
                 if (_appnt != null)
                 {
+                    // Removing the appointment from the list spares it from the deletion loop
+                    // below, as its event still exists even if conversion fails.
+                    _All_Appnts_With_GCalID_List.Remove(_appnt);
                     if (Google2Outlook.Event2Appointment(_gevent, _appnt))
                     {
-                        // Removing the appointment from the list spares it from the deletion loop
-                        // below. If conversion fails it stays in the list and is deleted.
-                        _All_Appnts_With_GCalID_List.Remove(_appnt);
                         _appnt.Update();
                     }
                 }

@@ -94,6 +94,7 @@ namespace RemoteCalendar.BRIVERIAGoogle
             catch (GDataRequestException GDRexc)
             {
                 string msg = GDRexc.Message.ToString();
+                CommonFunctions.DebugMessage(msg);
 
                 if (GDRexc.Response != null)
                 {
@@ -108,7 +109,7 @@ namespace RemoteCalendar.BRIVERIAGoogle
                         int result_cnt = reader.Read(buffer, 0, 256);
                         while (result_cnt > 0)
                         {
-                            strBuilder.Append(buffer);
+                            strBuilder.Append(buffer, 0, result_cnt);
                             result_cnt = reader.Read(buffer, 0, 256);
                         }
                         reader.Close();
@@ -116,6 +117,7 @@ namespace RemoteCalendar.BRIVERIAGoogle
 
 
                         res = strBuilder.ToString();
+                        CommonFunctions.DebugMessage(res);
                     }
                 }
 

@@ -17,6 +17,7 @@ namespace RemoteCalendar.BRIVERIAOutlook
             catch (Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine("- Failed to Delete the Database File", ex.Message.ToString());
+                return false;
             }
 
             try
@@ -26,6 +27,7 @@ namespace RemoteCalendar.BRIVERIAOutlook
             catch (Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine("- Failed to Create the Database File", ex.Message.ToString());
+                return false;
             }
 
             return true;

@@ -51,7 +51,7 @@ namespace RemoteCalendar.BRIVERIAOutlook
         {
             for (int i = 0; i < Count; i++)
             {
-                if ((this[i].Properties.Contains("GCalID")) && (this[i].Properties["GCalID"].ToString() == id))
+                if ((this[i].Properties.Contains("GCalID")) && (this[i].Properties["GCalID"] != null) && (this[i].Properties["GCalID"].ToString() == id))
                 {
                     return this[i];
                 }
