@@ -41,19 +41,29 @@ namespace RemoteCalendar
             if (mobjCryptoService.LegalKeySizes.Length > 0)
             {
                 int lessSize = 0, moreSize = mobjCryptoService.LegalKeySizes[0].MinSize;
-                // key sizes are in bits
-                while (Key.Length * 8 > moreSize)
+                // key sizes are in bits; a longer key is cut to the largest size
+                while (Key.Length * 8 > moreSize && moreSize < mobjCryptoService.LegalKeySizes[0].MaxSize)
                 {
                     lessSize = moreSize;
                     moreSize += mobjCryptoService.LegalKeySizes[0].SkipSize;
                 }
-                sTemp = Key.PadRight(moreSize / 8, ' ');
+                sTemp = Key.PadRight(moreSize / 8, ' ').Substring(0, moreSize / 8);
             }
             else
                 sTemp = Key;
 
             // convert the secret key to byte array
             return ASCIIEncoding.ASCII.GetBytes(sTemp);
+        }
+
+        /// <summary>
+        /// The IV is the key, cut or padded with spaces to the block size.
+        /// </summary>
+        private byte[] GetLegalIV(byte[] Key)
+        {
+            byte[] bytIV = ASCIIEncoding.ASCII.GetBytes(new string(' ', mobjCryptoService.BlockSize / 8));
+            Array.Copy(Key, bytIV, Math.Min(Key.Length, bytIV.Length));
+            return bytIV;
         }
 
         public string Encrypting(string Source, string Key)
@@ -67,7 +77,7 @@ namespace RemoteCalendar
             bytKey = GetLegalKey(Key);
             // set encryption key
             mobjCryptoService.Key = bytKey;
-            mobjCryptoService.IV = bytKey;
+            mobjCryptoService.IV = GetLegalIV(bytKey);
 
 
             // output stream
@@ -104,7 +114,7 @@ namespace RemoteCalendar
             bytKey = GetLegalKey(Key);
 
             mobjCryptoService.Key = bytKey;
-            mobjCryptoService.IV = bytKey;
+            mobjCryptoService.IV = GetLegalIV(bytKey);
 
             // read encrypted data from stream we can use same stream for
 
