@@ -332,10 +332,11 @@ namespace RemoteCalendar
 
 				if( subkey == null )
 				{
-					if( null == RegistryFunctions.Creat_SubKey( RC_Header.RC_REG_ROOT, pathes[i] ) )
+					if( null == ( subkey = RegistryFunctions.Creat_SubKey( RC_Header.RC_REG_ROOT, pathes[i] ) ) )
 					{
 						return false;
 					}
+					subkey.Close();
 				}
 				else
 				{

@@ -373,6 +373,7 @@ namespace RemoteCalendar
                                        Enable_Disable_Program_Directory);
       if (key == null) 
       {
+        if (key2 != null) key2.Close();
         return false;
       }
       else

@@ -267,8 +267,15 @@ namespace RemoteCalendar
             while (update_frame)
             {
                 // Invoke blocks until the UI thread has drawn the frame, so frames never queue up
-                // faster than they are shown.
-                this.Invoke(_func);
+                // faster than they are shown. A form closed meanwhile ends the loop.
+                try
+                {
+                    this.Invoke(_func);
+                }
+                catch (InvalidOperationException)
+                {
+                    break;
+                }
 
                 // Half-second frame interval; with four frames a full loop takes about two
                 // seconds.
@@ -304,6 +311,9 @@ namespace RemoteCalendar
             ImgList_Google_L.Add(new Bitmap("\\Windows\\rc_l_09.png"));
 
             #endregion
+
+            // Portrait frames until a layout picks its own; an unlisted screen size picks none.
+            Animation_Logo_List = ImgList_Google_P;
 
             return true;
         }

@@ -57,6 +57,7 @@ namespace RemoteCalendar
 
             username = Convert.ToString(briveria.GetValue("Username"));
             password = Convert.ToString(briveria.GetValue("Password"));
+            briveria.Close();
 
             // An empty value counts the same as a missing one, so a half-saved account falls back
             // to the account form.
@@ -191,8 +192,8 @@ namespace RemoteCalendar
         static void UploadThread()
         {
             Appointment2Google evCalendarService = new Appointment2Google(GlobalVariables.account.Username, GlobalVariables.account.Password, "https://www.google.com/calendar/feeds/default/private/full", GlobalVariables.Appnt_CEOID);
-            // Gives the main thread time to create and show Form_Uploading, which Upload reads; a
-            // null form makes Upload return false at once.
+            // Gives the main thread time to show Form_Uploading, which is created before this
+            // thread starts.
             Thread.Sleep(3000);
 
             if (evCalendarService != null && evCalendarService.Upload(ref Form_Uploading))
@@ -282,13 +283,13 @@ namespace RemoteCalendar
             //Start another thread to handle the interactive with main thread.
             ThreadStart _ThreadStart = new ThreadStart(UploadThread);
             Thread_Algorithm = new Thread(_ThreadStart);
-            Thread_Algorithm.Start();
 
             rm = new ResourceManager("RemoteCalendar.Resources.MyResources", Assembly.GetExecutingAssembly());
             _msg = rm.GetString("STRUploading");
             rm.ReleaseAllResources();
 
             Form_Uploading = new Form_Synching(_msg);
+            Thread_Algorithm.Start();
             // Blocks until the form closes; the upload thread closes it on success or failure.
             Form_Uploading.ShowDialog();
             Form_Uploading.Dispose();
@@ -336,14 +337,20 @@ namespace RemoteCalendar
 				return;
 
 			if (briveria.GetValue("Direction") == null)
+			{
+				briveria.Close();
 				return;
+			}
 
 			// The registry values are cast straight to the enums, so they must be stored as
 			// DWORDs; a string value throws InvalidCastException here.
 			_snydir = (SyncDirection)briveria.GetValue("Direction");
 
 			if (briveria.GetValue("Conflict") == null)
+			{
+				briveria.Close();
 				return;
+			}
 
 			_cfhdl = (ConflictHandle)briveria.GetValue("Conflict");
 
