@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -41,6 +42,17 @@ namespace RemoteCalendar.Tests
             form.Show();
             form.Close();
             Assert.Equal(Encrypt("n3w"), Setting("Password"));
+        }
+
+        [Theory]
+        [InlineData(SymmCrypto.SymmProvEnum.DES, "longer than eight")]
+        [InlineData(SymmCrypto.SymmProvEnum.RC2, "five5")]
+        [InlineData(SymmCrypto.SymmProvEnum.Rijndael, "twenty characters!!!")]
+        public async Task J1_APasswordComesBackWithAnyProviderAndKeyLength(SymmCrypto.SymmProvEnum provider, string key)
+        {
+            Task<string> back = Task.Run(() => new SymmCrypto(provider).Decrypting(new SymmCrypto(provider).Encrypting("secret", key), key));
+            Assert.Same(back, await Task.WhenAny(back, Task.Delay(10000)));
+            Assert.Equal("secret", await back);
         }
 
         [Fact]
@@ -91,6 +103,7 @@ namespace RemoteCalendar.Tests
             RunProgram("Sync");
 
             Assert.Equal(new[] { "Dentist", "Gym" }, Events("alice@example.com").Select(Title).OrderBy(t => t));
+            Assert.All(Events("alice@example.com"), e => Assert.StartsWith("https://", (string)e.Attribute("id")));
             Assert.All(Appointments(), a => Assert.NotNull(GCalID(a)));
             Assert.NotNull(Setting("LastUpdate"));
         }
@@ -122,6 +135,8 @@ namespace RemoteCalendar.Tests
 
             Assert.Equal("Gym at six", Title(Events("alice@example.com").Single()));
             Assert.Equal(linked, (string)Events("alice@example.com")[0].Attribute("id"));
+            Assert.Equal("Gym at six", new Upload.Appointment2Google("alice@example.com", "secret", RC_Header.PRIMARY_CAL_URI, 2)
+                .GetAppointment(new Microsoft.WindowsMobile.PocketOutlook.ItemId(2)).Subject);
         }
 
         [Fact]
@@ -235,6 +250,8 @@ namespace RemoteCalendar.Tests
             form.Close();
 
             Assert.Null(GCalID(Appointments().Single()));
+            Assert.Null(new BRIVERIAOutlook.OutlookAppointments(new Microsoft.WindowsMobile.PocketOutlook.OutlookSession().Appointments.Items, false)
+                .GetById(RC_Header.PRIMARY_CAL_URI));
             Assert.DoesNotContain("ID_URL", File.ReadAllText(IdList));
             Assert.True(Sync("bob@example.com", "pass", SyncDirection.BiDirection));
             Assert.Equal("Dentist", Title(Events("bob@example.com").Single()));
@@ -263,6 +280,10 @@ namespace RemoteCalendar.Tests
             Assert.Same(Field(status, "ImgList_Google_P"), Field(status, "animation_logo_list"));
             status.Close();
             account.Close();
+
+            // A screen of no listed size picks no layout, and the frames still turn.
+            using (Form_Synching unlaid = new Form_Synching(""))
+                Call(unlaid, "Animation_Move");
         }
     }
 }

@@ -115,6 +115,25 @@ namespace RemoteCalendar.Tests
         }
 
         [Fact]
+        public void ARemoteDeletionThatFailsFailsTheSyncAndIsTriedAgain()
+        {
+            SyncedOnce(Appointment(1, "Dentist"));
+            RemoveAppointment(1);
+            SyncAlgorithm algorithm = new SyncAlgorithm(new GoogleAccount(User, Password), ConflictHandle.Local2Remote, SyncDirection.BiDirection);
+            algorithm.Initial();
+            GCalendarService service = new GCalendarService(User, Password, "test");
+            GEventFeed feed = service.QueryEvents(RC_Header.PRIMARY_CAL_URI);
+            Environment.SetEnvironmentVariable("GCAL_STORE", Path.Combine(Folder, "missing"));
+
+            Assert.False((bool)Call(algorithm, "Sync_Both", service, feed));
+
+            Environment.SetEnvironmentVariable("GCAL_STORE", null);
+            Assert.True(Sync(User, Password, SyncDirection.BiDirection));
+            Assert.Empty(EventTitles());
+            Assert.Empty(Appointments());
+        }
+
+        [Fact]
         public void RemoteToLocalMakesTheDeviceFollowTheCalendar()
         {
             SyncedOnce(Appointment(1, "Dentist"), Appointment(2, "Gym"));
@@ -179,6 +198,24 @@ namespace RemoteCalendar.Tests
             Assert.Equal("Monday, Wednesday", (string)rule.Attribute("DaysOfWeekMask"));
             Assert.Equal("2", (string)rule.Attribute("Interval"));
             Assert.Equal("true", (string)rule.Attribute("NoEndDate"));
+        }
+
+        [Theory]
+        [InlineData("MonthByNumber", "RRULE:FREQ=MONTHLY;BYDAY=2TU;INTERVAL=1;UNTIL=")]
+        [InlineData("YearByNumber", "RRULE:FREQ=YEARLY;BYMONTH=12;BYDAY=2TU;UNTIL=")]
+        public void ARuleByNumberWithAnEndCrossesToTheCalendar(string type, string rule)
+        {
+            XElement board = Appointment(1, "Board meeting");
+            board.SetAttributeValue("Start", "2026-12-08T14:00:00");
+            board.SetAttributeValue("End", "2026-12-08T15:00:00");
+            board.Add(new XElement("Recurrence", new XAttribute("Type", type), new XAttribute("DaysOfWeekMask", "Tuesday"),
+                new XAttribute("Instance", 2), new XAttribute("PatternEndDate", "2027-06-08T00:00:00")));
+            WriteAppointments(board);
+
+            Assert.True(Sync(User, Password, SyncDirection.Local2Remote));
+
+            Assert.Contains(rule + new DateTime(2027, 6, 8, 14, 0, 0).ToUniversalTime().ToString("yyyyMMdd'T'HHmmss'Z'") + ";",
+                (string)Events(User)[0].Element("recurrence"));
         }
 
         [Fact]
