@@ -74,7 +74,7 @@ namespace RemoteCalendar
 		private Thread thread_upload;
 		private Thread thread_status_ui;
 
-		public String[] pathes = { "Software\\Briveria", @"Software\Briveria\RemoteCalendar", @"Software\Briveria\RemoteCalendar\Settings" };
+		public String[] pathes = { RC_Header.ODM_DIR, RC_Header.RC_DIR, RC_Header.RC_SETTING_DIR };
 		private UIResolution resolutioin = UIResolution.R240_320;
 
 		public Form_Account( String[] args )
@@ -630,7 +630,7 @@ namespace RemoteCalendar
 		{
 			// Reads the log flag from LocalMachine, not from RC_REG_ROOT. Only the value 1 turns
 			// logging on, and a missing value counts as 0.
-			RegistryKey basekey = RegistryFunctions.Open_SubKey( Registry.LocalMachine, "Software\\Briveria\\RemoteCalendar" );
+			RegistryKey basekey = RegistryFunctions.Open_SubKey( Registry.LocalMachine, RC_Header.RC_DIR );
 
 			if( basekey == null )
 				return false;
@@ -878,7 +878,7 @@ namespace RemoteCalendar
 			// Last Updated label shows.
 			updatetime = DateTime.Now.ToString( "yyyy/MM/dd HH:mm" );
 
-			CommonFunctions.Write_Registry( RC_Header.RC_REG_ROOT, "Software\\Briveria\\RemoteCalendar\\Settings", "LastUpdate", updatetime );
+			CommonFunctions.Write_Registry( RC_Header.RC_REG_ROOT, RC_Header.RC_SETTING_DIR, "LastUpdate", updatetime );
 
 			MessageBoxButtons msgbox_button = MessageBoxButtons.YesNo;
 			ResourceManager rm = new ResourceManager( "RemoteCalendar.Resources.MyResources", System.Reflection.Assembly.GetExecutingAssembly() );
@@ -1013,7 +1013,7 @@ namespace RemoteCalendar
                 new RemoteCalendar.Upload.Appointment2Google(
                     GlobalVariables.account.Username,
                     GlobalVariables.account.Password,
-                    "https://www.google.com/calendar/feeds/default/private/full",
+                    RC_Header.PRIMARY_CAL_URI,
                     GlobalVariables.Appnt_CEOID
                 ) ;
 
@@ -1102,7 +1102,7 @@ namespace RemoteCalendar
 			if( Synchronization() )
 			{
 				String updatetime = DateTime.Now.ToString( "yyyy/MM/dd HH:mm" );
-				CommonFunctions.Write_Registry( RC_Header.RC_REG_ROOT, "Software\\Briveria\\RemoteCalendar\\Settings", "LastUpdate", updatetime );
+				CommonFunctions.Write_Registry( RC_Header.RC_REG_ROOT, RC_Header.RC_SETTING_DIR, "LastUpdate", updatetime );
 			}
 			else
 			{
@@ -1137,7 +1137,7 @@ namespace RemoteCalendar
             RegistryKey keysettings = null;
 
             keysettings = RegistryFunctions.Open_Create_SubKey(
-                 RC_Header.RC_REG_ROOT, "Software\\Briveria\\RemoteCalendar\\Settings");
+                 RC_Header.RC_REG_ROOT, RC_Header.RC_SETTING_DIR);
 
 			if( keysettings == null )
 				return false;
@@ -1159,7 +1159,7 @@ namespace RemoteCalendar
 			//Open sub key Settings
 			RegistryKey keysettings = null;
             keysettings = RegistryFunctions.Open_Create_SubKey(
-                                RC_Header.RC_REG_ROOT, "Software\\Briveria\\RemoteCalendar\\Settings");
+                                RC_Header.RC_REG_ROOT, RC_Header.RC_SETTING_DIR);
 
 			if( keysettings == null )
 				return false;

@@ -158,9 +158,9 @@ namespace RemoteCalendar
 
     private bool save_flag = true;
     
-    private string[] Neccssary_Directories = new string[]{@"Software\Briveria"
-                                                          ,@"Software\Briveria\RemoteCalendar"
-                                                          ,@"Software\Briveria\RemoteCalendar\Settings"};
+    private string[] Neccssary_Directories = new string[]{RC_Header.ODM_DIR
+                                                          ,RC_Header.RC_DIR
+                                                          ,RC_Header.RC_SETTING_DIR};
     
     Microsoft.Win32.RegistryKey LocalMachine_RegisterKey = Microsoft.Win32.Registry.LocalMachine;
 

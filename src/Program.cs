@@ -51,7 +51,7 @@ namespace RemoteCalendar
             SymmCrypto sCrypto = null;
 
             // A missing settings key means no account has been set up yet.
-            briveria = RegistryFunctions.Open_SubKey(RC_Header.RC_REG_ROOT, "Software\\Briveria\\RemoteCalendar\\Settings");
+            briveria = RegistryFunctions.Open_SubKey(RC_Header.RC_REG_ROOT, RC_Header.RC_SETTING_DIR);
             if (briveria == null)
                 return false;
 
@@ -191,7 +191,7 @@ namespace RemoteCalendar
         /// </summary>
         static void UploadThread()
         {
-            Appointment2Google evCalendarService = new Appointment2Google(GlobalVariables.account.Username, GlobalVariables.account.Password, "https://www.google.com/calendar/feeds/default/private/full", GlobalVariables.Appnt_CEOID);
+            Appointment2Google evCalendarService = new Appointment2Google(GlobalVariables.account.Username, GlobalVariables.account.Password, RC_Header.PRIMARY_CAL_URI, GlobalVariables.Appnt_CEOID);
             // Gives the main thread time to show Form_Uploading, which is created before this
             // thread starts.
             Thread.Sleep(3000);
@@ -332,7 +332,7 @@ namespace RemoteCalendar
 
 			msnAccount = new RemoteCalendar.BRIVERIAGoogle.GoogleAccount(GlobalVariables.account.Username, GlobalVariables.account.Password);
 
-			briveria = RegistryFunctions.Open_SubKey(RC_Header.RC_REG_ROOT, "Software\\Briveria\\RemoteCalendar\\Settings");
+			briveria = RegistryFunctions.Open_SubKey(RC_Header.RC_REG_ROOT, RC_Header.RC_SETTING_DIR);
 			if (briveria == null)
 				return;
 
@@ -366,7 +366,7 @@ namespace RemoteCalendar
 				// Stored as text such as "2009/03/14 08:05"; the format string fixes the layout
 				// regardless of locale.
 				_last_update = System.DateTime.Now.ToString("yyyy/MM/dd HH:mm");
-				CommonFunctions.Write_Registry(RC_Header.RC_REG_ROOT, "Software\\Briveria\\RemoteCalendar\\Settings", "LastUpdate", _last_update);
+				CommonFunctions.Write_Registry(RC_Header.RC_REG_ROOT, RC_Header.RC_SETTING_DIR, "LastUpdate", _last_update);
 			}
 
 			if (_sync_algorithm != null)

@@ -306,7 +306,7 @@ namespace RemoteCalendar
         {
             try
             {
-                _Google_Events_List = _Google_Service.QueryEvents("https://www.google.com/calendar/feeds/default/private/full");
+                _Google_Events_List = _Google_Service.QueryEvents(RC_Header.PRIMARY_CAL_URI);
             }
             catch (Google.GData.Client.GDataForbiddenException )
             {
@@ -340,7 +340,7 @@ namespace RemoteCalendar
             // This file holds the GCalIDs recorded at the end of the last sync.
             // Backup_Appointments_With_GCalID_Appointments writes it at the same path, so both
             // paths must stay identical.
-            XmlTextReader reader = new XmlTextReader("\\Windows\\EA656802-6012-4FA7-A2F9-1E4B9FABE22D");
+            XmlTextReader reader = new XmlTextReader(Appointments_Database.DATABASE_PATH);
 
             try
             {
@@ -443,11 +443,11 @@ namespace RemoteCalendar
         {
             // Truncates the file first, so a shorter ID list leaves no stale tail behind. The list
             // is re-read after the sync has changed the local appointments.
-            Stream XmlFile = File.Open("\\Windows\\EA656802-6012-4FA7-A2F9-1E4B9FABE22D", FileMode.Create);
+            Stream XmlFile = File.Open(Appointments_Database.DATABASE_PATH, FileMode.Create);
             XmlFile.Close();
             OutlookAppointments _Appnts_With_GCalID_List = new OutlookAppointments(Outlook_Session.Appointments.Items, true);
 
-            XmlTextWriter writer = new XmlTextWriter("\\Windows\\EA656802-6012-4FA7-A2F9-1E4B9FABE22D", null);
+            XmlTextWriter writer = new XmlTextWriter(Appointments_Database.DATABASE_PATH, null);
             writer.Formatting = Formatting.Indented;
 
             writer.WriteStartElement("GAppointment_Database");
@@ -601,7 +601,7 @@ namespace RemoteCalendar
             // created by the download below are therefore not uploaded back.
             for (int i = 0; i < Outlook_Addition_List.Count; i++)
             {
-                Outlook2Google.AddOneNewAppnt2Google(ref _Google_Service, "https://www.google.com/calendar/feeds/default/private/full", Outlook_Addition_List[i]);
+                Outlook2Google.AddOneNewAppnt2Google(ref _Google_Service, RC_Header.PRIMARY_CAL_URI, Outlook_Addition_List[i]);
             }
 
             for (int i = 0; i < _Google_New_Events_List.Count; i++)
@@ -657,12 +657,12 @@ namespace RemoteCalendar
                 }
                 else
                     //Add new events, which are deleted. Otherwise, there will be some events which has been deleted before.
-                    Outlook2Google.AddOneNewAppnt2Google(ref _Google_Service, "https://www.google.com/calendar/feeds/default/private/full", _All_Appnts_With_GCalID_List[i]);
+                    Outlook2Google.AddOneNewAppnt2Google(ref _Google_Service, RC_Header.PRIMARY_CAL_URI, _All_Appnts_With_GCalID_List[i]);
             }
 
             for (int i = 0; i < _Appnts_Without_GCalID_List.Count; i++)
             {
-                Outlook2Google.AddOneNewAppnt2Google(ref _Google_Service, "https://www.google.com/calendar/feeds/default/private/full", _Appnts_Without_GCalID_List[i]);
+                Outlook2Google.AddOneNewAppnt2Google(ref _Google_Service, RC_Header.PRIMARY_CAL_URI, _Appnts_Without_GCalID_List[i]);
             }
 
             //Delete events from remote
