@@ -268,10 +268,10 @@ namespace RemoteCalendar
                 EventEntry insertedEntry = service.Insert(postUri, NewEvent) as EventEntry;
 
 
-                if (!OAppointment.Properties.Contains("GCalID"))
-                    OAppointment.Properties.Add("GCalID", "".GetType(), PimPropertyFlags.CanBeSearched);
+                if (!OAppointment.Properties.Contains(RC_Header.ADDED_APNT_PROPERTY_NAME))
+                    OAppointment.Properties.Add(RC_Header.ADDED_APNT_PROPERTY_NAME, "".GetType(), PimPropertyFlags.CanBeSearched);
 
-                OAppointment.Properties["GCalID"] = insertedEntry.Id.AbsoluteUri;
+                OAppointment.Properties[RC_Header.ADDED_APNT_PROPERTY_NAME] = insertedEntry.Id.AbsoluteUri;
                 
                 OAppointment.Update();
                 insertedEntry = null;

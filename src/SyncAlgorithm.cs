@@ -433,7 +433,7 @@ namespace RemoteCalendar
             // it is marked for local deletion.
             for (int i = 0; i < _Appnts_With_GCalID_List.Count; i++)
             {
-                if (!_Google_Events_List.Contains(_Appnts_With_GCalID_List[i].Properties["GCalID"].ToString()))
+                if (!_Google_Events_List.Contains(_Appnts_With_GCalID_List[i].Properties[RC_Header.ADDED_APNT_PROPERTY_NAME].ToString()))
                     _Deleted_Google_Event_List.Add(_Appnts_With_GCalID_List[i]);
             }
             return true;
@@ -455,7 +455,7 @@ namespace RemoteCalendar
             for (int i = 0; i < _Appnts_With_GCalID_List.Count; i++)
             {
                 writer.WriteStartElement("ID_URL");
-                writer.WriteValue(_Appnts_With_GCalID_List[i].Properties["GCalID"].ToString());
+                writer.WriteValue(_Appnts_With_GCalID_List[i].Properties[RC_Header.ADDED_APNT_PROPERTY_NAME].ToString());
                 writer.WriteEndElement();
             }
 
@@ -633,9 +633,9 @@ namespace RemoteCalendar
             //Modify events which with GcalID
             for (int i = 0; i < _All_Appnts_With_GCalID_List.Count; i++)
             {
-                if (_Google_Events_List.Contains(_All_Appnts_With_GCalID_List[i].Properties["GCalID"].ToString()))
+                if (_Google_Events_List.Contains(_All_Appnts_With_GCalID_List[i].Properties[RC_Header.ADDED_APNT_PROPERTY_NAME].ToString()))
                 {
-                    EventEntry _gevent = _Google_Events_List.GetById(_All_Appnts_With_GCalID_List[i].Properties["GCalID"].ToString());
+                    EventEntry _gevent = _Google_Events_List.GetById(_All_Appnts_With_GCalID_List[i].Properties[RC_Header.ADDED_APNT_PROPERTY_NAME].ToString());
                     Outlook2Google.Appointment2Event(_All_Appnts_With_GCalID_List[i], _gevent);
                     try
                     {
@@ -674,8 +674,8 @@ namespace RemoteCalendar
             // candidates.
             for (int i = 0; i < _All_Appnts_With_GCalID_List.Count; i++)
             {
-                if (_Database_GCalID.Contains(_All_Appnts_With_GCalID_List[i].Properties["GCalID"].ToString()))
-                    _Database_GCalID.Remove(_All_Appnts_With_GCalID_List[i].Properties["GCalID"].ToString());
+                if (_Database_GCalID.Contains(_All_Appnts_With_GCalID_List[i].Properties[RC_Header.ADDED_APNT_PROPERTY_NAME].ToString()))
+                    _Database_GCalID.Remove(_All_Appnts_With_GCalID_List[i].Properties[RC_Header.ADDED_APNT_PROPERTY_NAME].ToString());
             }
 
             // A failed delete aborts the whole upload with false. The backup is then not

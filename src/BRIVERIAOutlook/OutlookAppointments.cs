@@ -26,7 +26,7 @@ namespace RemoteCalendar.BRIVERIAOutlook
         {
             for (int i = 0; i < apps.Count; i++)
             {
-                bool hasGCalID = apps[i].Properties.Contains("GCalID") && apps[i].Properties["GCalID"] != null;
+                bool hasGCalID = apps[i].Properties.Contains(RC_Header.ADDED_APNT_PROPERTY_NAME) && apps[i].Properties[RC_Header.ADDED_APNT_PROPERTY_NAME] != null;
 
                 if (Google && hasGCalID)
                 {
@@ -51,7 +51,7 @@ namespace RemoteCalendar.BRIVERIAOutlook
         {
             for (int i = 0; i < Count; i++)
             {
-                if ((this[i].Properties.Contains("GCalID")) && (this[i].Properties["GCalID"] != null) && (this[i].Properties["GCalID"].ToString() == id))
+                if ((this[i].Properties.Contains(RC_Header.ADDED_APNT_PROPERTY_NAME)) && (this[i].Properties[RC_Header.ADDED_APNT_PROPERTY_NAME] != null) && (this[i].Properties[RC_Header.ADDED_APNT_PROPERTY_NAME].ToString() == id))
                 {
                     return this[i];
                 }
