@@ -354,13 +354,13 @@ namespace RemoteCalendar
 			// Seeds each missing value with an empty string, so later reads in Load_Settings
 			// return a string rather than null.
 			if( ( null == basekey.GetValue( "Username" ) ) )
-				basekey.SetValue( "Username", "" );
+				basekey.SetValue( "Username", RC_Header.DEFAULT_USERNAME );
 
 			if( ( null == basekey.GetValue( "Password" ) ) )
-				basekey.SetValue( "Password", "" );
+				basekey.SetValue( "Password", RC_Header.DEFAULT_PASSWORD );
 
 			if( ( null == basekey.GetValue( "LastUpdate" ) ) )
-				basekey.SetValue( "LastUpdate", "" );
+				basekey.SetValue( "LastUpdate", RC_Header.DEFAULT_LASTUPDATE );
 
 			basekey.Flush();
 			basekey.Close();
@@ -636,7 +636,7 @@ namespace RemoteCalendar
 				return false;
 
 			// The value must be stored as a DWORD. The int cast throws on any other type.
-			int logflag = (int)basekey.GetValue( "Log", 0 );
+			int logflag = (int)basekey.GetValue( "Log", RC_Header.DEFAULT_LOG );
 
 			if( logflag == 1 )
 				CommonFunctions.Log_Flag = true;
@@ -1143,7 +1143,7 @@ namespace RemoteCalendar
 				return false;
 
 			if( null == keysettings.GetValue( "Direction" ) )
-				keysettings.SetValue( "Direction", 0 );
+				keysettings.SetValue( "Direction", SyncAlgorithm.Default_Direction );
 
 			_syncdirection = (SyncDirection)keysettings.GetValue( "Direction" ) ;
 			keysettings.Close();
@@ -1166,7 +1166,7 @@ namespace RemoteCalendar
 
 			if( null == keysettings.GetValue( "Conflict" ) )
 			{
-				keysettings.SetValue( "Conflict", 0 );
+				keysettings.SetValue( "Conflict", SyncAlgorithm.Default_ClientOverRemote );
 				keysettings.Flush();
 			}
 			
