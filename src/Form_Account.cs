@@ -446,9 +446,9 @@ namespace RemoteCalendar
 				// Only items that already carry the property are touched. Items without it are
 				// left as they are.
 				// A null GCalID is what the sync reads as not linked; Update saves the change.
-				if( ( (Microsoft.WindowsMobile.PocketOutlook.PimItem)appointments[i] ).Properties.Contains( RC_Header.ADDED_APNT_PROPERTY_NAME ) )
+				if( appointments[i].Properties.Contains( RC_Header.ADDED_APNT_PROPERTY_NAME ) )
 				{
-					( (Microsoft.WindowsMobile.PocketOutlook.PimItem)appointments[i] ).Properties[RC_Header.ADDED_APNT_PROPERTY_NAME] = null;
+					appointments[i].Properties[RC_Header.ADDED_APNT_PROPERTY_NAME] = null;
 					appointments[i].Update();
 				}
 			}

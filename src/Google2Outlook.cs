@@ -195,7 +195,7 @@ namespace RemoteCalendar
                                     appointment.RecurrencePattern.RecurrenceType = RecurrenceType.Yearly;
 
                                     // Yearly recurrence repeats on the start date's day and month.
-                                    appointment.RecurrencePattern.DayOfMonth = System.Convert.ToInt32(appointment.Start.Day);
+                                    appointment.RecurrencePattern.DayOfMonth = appointment.Start.Day;
                                     switch (appointment.Start.Month)
                                     {
                                         case 1:
@@ -374,7 +374,7 @@ namespace RemoteCalendar
 
             for (int i = 0; i < GEvent.ExtensionElements.Count; i++) //get local information
             {
-                ExtendedProperty ep = (ExtendedProperty)(GEvent.ExtensionElements[i] as ExtendedProperty);
+                ExtendedProperty ep = GEvent.ExtensionElements[i] as ExtendedProperty;
                 
                 if (ep != null)
                 {

@@ -232,7 +232,7 @@ namespace RemoteCalendar.Upload
             // a match the appointment is added as new.
             for (int i = 0; i < calFeed.Count; i++)
             {
-                if (_Appt.Properties.Contains(RC_Header.ADDED_APNT_PROPERTY_NAME) && _Appt.Properties[RC_Header.ADDED_APNT_PROPERTY_NAME] != null && _Appt.Properties[RC_Header.ADDED_APNT_PROPERTY_NAME].ToString().Equals(((AtomEntry)calFeed[i]).Id.AbsoluteUri))
+                if (_Appt.Properties.Contains(RC_Header.ADDED_APNT_PROPERTY_NAME) && _Appt.Properties[RC_Header.ADDED_APNT_PROPERTY_NAME] != null && _Appt.Properties[RC_Header.ADDED_APNT_PROPERTY_NAME].ToString().Equals(calFeed[i].Id.AbsoluteUri))
                 {
 
                     isInserted = true;
@@ -251,7 +251,7 @@ namespace RemoteCalendar.Upload
                     }
                     try
                     {
-                        service.Update(((AtomEntry)calFeed[i]).Update());
+                        service.Update(calFeed[i].Update());
                     }
 
                     catch (Exception e)
