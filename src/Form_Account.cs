@@ -1006,8 +1006,7 @@ namespace RemoteCalendar
         /// </summary>
         private void UploadThread()
         {
-            SyncResult result_post_thread = new SyncResult(Terminal);
-            SyncResult result_failed = new SyncResult(Handle_Upload_Failed);
+            SyncResult upload_result = new SyncResult(Handle_Upload_Failed);
 
             RemoteCalendar.Upload.Appointment2Google uploader = 
                 new RemoteCalendar.Upload.Appointment2Google(
@@ -1027,12 +1026,12 @@ namespace RemoteCalendar
             {
                 // A false result, or any result other than true, is treated as a failure.
                 if (true != uploader.Upload(ref Syncing_Form))
-                    result_failed = new SyncResult(Handle_Upload_Failed);
+                    upload_result = new SyncResult(Handle_Upload_Failed);
                 else
-                    result_failed = new SyncResult(Handle_Upload_Successed);
+                    upload_result = new SyncResult(Handle_Upload_Successed);
             }
             
-            BeginInvoke(result_failed);
+            BeginInvoke(upload_result);
         }
 
         /// <summary>

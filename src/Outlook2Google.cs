@@ -20,8 +20,7 @@ namespace RemoteCalendar
 
             DateTime StartDTime, EndDTime;
             string vStartDate, vStartTime, vEndDate, vEndTime;
-            string vFlag, vFrequency, vBy, vInterval, vWkst, vUntil;
-            TimeSpan ts_tmp;
+            string vFrequency, vBy, vInterval, vWkst, vUntil;
 
             StartDTime = appointment.Start.ToUniversalTime();
             EndDTime = appointment.End.ToUniversalTime();
@@ -33,9 +32,7 @@ namespace RemoteCalendar
 
             vWkst = CommonFunctions.ShortestDayNames(DateTimeFormatInfo.CurrentInfo.FirstDayOfWeek);
 
-            vFlag = vBy = vInterval = vFrequency = vUntil = string.Empty;
-
-            ts_tmp = appointment.End.Subtract(appointment.Start);
+            vBy = vInterval = vFrequency = vUntil = string.Empty;
 
 
             if (appointment.RecurrencePattern.RecurrenceType == RecurrenceType.Weekly)

@@ -75,7 +75,7 @@ namespace RemoteCalendar
             {
                 GlobalVariables.account.Password = sCrypto.Decrypting(password, "<ENCRYPTION_KEY>");
             }
-            catch (Exception _ex)
+            catch (Exception)
             {
                 return false;
             }
@@ -414,7 +414,7 @@ namespace RemoteCalendar
                 fs = File.Create("68263C74-96D0-4867-97C0-9722AD772734");
             }
 
-            catch (Exception _ex)
+            catch (Exception)
             {
                 return;
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using System.Text;
 using Microsoft.WindowsMobile.PocketOutlook;
 using System.Resources;
 
@@ -135,7 +134,7 @@ namespace RemoteCalendar.Upload
             {
                 calFeed = service.QueryEvents(Uri);
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return false;
             }
@@ -192,10 +191,8 @@ namespace RemoteCalendar.Upload
                 // failed upload.
                 _Appt = new Appointment(Oid);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                StringBuilder msg = new StringBuilder("Failed to Add a new Appointment");
-                msg.Append(ex.Message.ToString());
                 return Upload_Failed(_msgform, RM);
             }
 
@@ -271,7 +268,7 @@ namespace RemoteCalendar.Upload
                     Outlook2Google.AddOneNewAppnt2Google(ref service, Uri, _Appt);
                 }
 
-                catch (Exception ex)
+                catch (Exception)
                 {
                     return Upload_Failed(_msgform, RM);
                 }
