@@ -223,8 +223,6 @@ namespace RemoteCalendar
 
             Thread.Sleep(1000);
 
-            StringParameterFun _SPF = new StringParameterFun(Show_UI_Msg);
-
             // These flags are set by other threads, so this loop polls them instead of waiting on
             // an event.
             while (GlobalVariables.SyncStart != true)
