@@ -325,16 +325,16 @@ namespace RemoteCalendar
         /// </summary>
         private void Form_Synching_Resize(object sender, EventArgs e)
         {
-            UIResolution _residcontroleolution = UIResolution.R240_320;
+            UIResolution _resolution = UIResolution.R240_320;
 
             bool _result = false;
-            _result = GetResolution(ref _residcontroleolution);
+            _result = GetResolution(ref _resolution);
 
             // GetResolution always returns true, so this return is never taken.
             if (!_result)
                 return;
 
-            switch (_residcontroleolution)
+            switch (_resolution)
             {
                 case UIResolution.R240_320:
                     this.Theme_240_320();

@@ -191,12 +191,12 @@ namespace RemoteCalendar
         /// </summary>
         static void UploadThread()
         {
-            Appointment2Google evCalendarService = new Appointment2Google(GlobalVariables.account.Username, GlobalVariables.account.Password, RC_Header.PRIMARY_CAL_URI, GlobalVariables.Appnt_CEOID);
+            Appointment2Google uploader = new Appointment2Google(GlobalVariables.account.Username, GlobalVariables.account.Password, RC_Header.PRIMARY_CAL_URI, GlobalVariables.Appnt_CEOID);
             // Gives the main thread time to show Form_Uploading, which is created before this
             // thread starts.
             Thread.Sleep(3000);
 
-            if (evCalendarService != null && evCalendarService.Upload(ref Form_Uploading))
+            if (uploader != null && uploader.Upload(ref Form_Uploading))
             {
                 Handle_Upload_Successed();
                 return;
@@ -324,11 +324,11 @@ namespace RemoteCalendar
 			ConflictHandle _cfhdl = ConflictHandle.Local2Remote;
 			SyncDirection _snydir = SyncDirection.BiDirection;
 			Microsoft.Win32.RegistryKey briveria = null;
-			RemoteCalendar.BRIVERIAGoogle.GoogleAccount msnAccount = null;
+			RemoteCalendar.BRIVERIAGoogle.GoogleAccount googleAccount = null;
 			SyncAlgorithm _sync_algorithm = null;
 			string _last_update = string.Empty;
 
-			msnAccount = new RemoteCalendar.BRIVERIAGoogle.GoogleAccount(GlobalVariables.account.Username, GlobalVariables.account.Password);
+			googleAccount = new RemoteCalendar.BRIVERIAGoogle.GoogleAccount(GlobalVariables.account.Username, GlobalVariables.account.Password);
 
 			briveria = RegistryFunctions.Open_SubKey(RC_Header.RC_REG_ROOT, RC_Header.RC_SETTING_DIR);
 			if (briveria == null)
@@ -354,7 +354,7 @@ namespace RemoteCalendar
 
 			briveria.Close();
 
-			_sync_algorithm = new SyncAlgorithm(msnAccount, _cfhdl, _snydir);
+			_sync_algorithm = new SyncAlgorithm(googleAccount, _cfhdl, _snydir);
 
 			if (!_sync_algorithm.Initial())
 			{
