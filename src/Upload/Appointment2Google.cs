@@ -4,7 +4,6 @@ using Microsoft.WindowsMobile.PocketOutlook;
 using System.Resources;
 
 //Google API
-using Google.GData.Client;
 using Google.GData.Extensions;
 using RemoteCalendar.BRIVERIAGoogle;
 
